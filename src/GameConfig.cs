@@ -24,4 +24,6 @@ public class GameConfig {
 	public float freeModeExtraTime = 30;
 	public float oneLevelModeRoundTime = 70;
 	public List<int> specialOfferLevelIdList = new List<int> () { 2,5,10,15,30 };
+	public List<BadgeQuest> badgeQuestList = new List<BadgeQuest> ();
+	public List<LevelConfig> levelConfigList = new List<LevelConfig> ();
 }

@@ -298,7 +298,7 @@ using DalraVo.DailyRewardSystem.Runtime;
             if (GameManager.Instance.gameType == GameManager.GameType.FREE_MODE)
             {
                 //FreeMode
-                retryFreeModeButton.gameObject.SetActive(false);
+                retryFreeModeButton.gameObject.SetActive(true);
                 leaderboard.SetActive(false);
                 bannerLevelText.text = string.Format("{0:0.0}%", GameManager.Instance.player.totalFreeModePercentage);
                 completedText.text = "摧毁!";
@@ -560,9 +560,8 @@ using DalraVo.DailyRewardSystem.Runtime;
                         PlayerPrefs.SetInt("RatePopUpShowed", 1);
                     }
 
-                    // This tween is joined to a sequence that has already completed. The menu
-                    // buttons slide in only if DOTween still accepts the join at that point.
-                    panelSequence.Join(buttonsRectTransform.DOAnchorPosX(0, 1, false));
+                    // The menu buttons slide in once the sequence has completed.
+                    buttonsRectTransform.DOAnchorPosX(0, 1, false);
                 });
             }
             else

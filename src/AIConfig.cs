@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public class AIConfig
+{
+}
+
+[Serializable]
+public class AIVersusConfig
+{
+}

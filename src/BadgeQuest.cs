@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class BadgeQuest
+{
+    public string badgeName;
+    public Sprite badgeUISprite;
+}

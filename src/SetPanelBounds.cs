@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SetPanelBounds : MonoBehaviour
+{
+    public static Rect GetSafeArea()
+    {
+        return Screen.safeArea;
+    }
+}
