@@ -92,7 +92,7 @@ public class Host
         inputField.onEndEdit.Invoke(text);
     }
 
-    public void Wait(float seconds)
+    public static void Wait(float seconds)
     {
         for (int frame = 0; frame < Math.Round(seconds / FrameTime); frame++) EngineLoop.Step(FrameTime);
     }

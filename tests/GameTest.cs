@@ -58,7 +58,7 @@ public abstract class GameTest : IDisposable
 
     protected void FinishRound()
     {
-        host.Wait(Game.roundTimer + 4f);
+        Host.Wait(Game.roundTimer + 4f);
     }
 
     public void Dispose()

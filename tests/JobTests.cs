@@ -112,14 +112,14 @@ public class JobTests : GameTest
         Assert.Equal(Game.allSnakes[2].equippedSkin.properties.leaderboardFrontColor, hud.timerBackgroundImage.color);
         Assert.False(hud.warningTimeImage.gameObject.activeSelf);
 
-        host.Wait(Game.roundTimer - 59f);
+        Host.Wait(Game.roundTimer - 59f);
         Assert.True(hud.warningTimeImage.gameObject.activeSelf);
         int played = warning.playCount;
-        host.Wait(Game.roundTimer - 5.5f);
+        Host.Wait(Game.roundTimer - 5.5f);
         Assert.Equal(played + 2, warning.playCount);
-        host.Wait(1f);
+        Host.Wait(1f);
         played = warning.playCount;
-        host.Wait(1f);
+        Host.Wait(1f);
         Assert.Equal(played + 60, warning.playCount);
         FinishRound();
         Assert.False(hud.isActiveInGameUI);
@@ -127,10 +127,10 @@ public class JobTests : GameTest
         Run("tap giveUpButton", "tap playButton", "tap freeModeButton");
         Assert.Equal(Game.player.equippedSkin.properties.leaderboardBottomColor, hud.barBottomImage.color);
         hud.OpenControlsInfo();
-        host.Wait(0.3f);
+        Host.Wait(0.3f);
         Assert.Equal(1f, hud.controlsAnimationCanvasGroup.alpha);
         hud.CloseControlsInfo();
-        host.Wait(0.3f);
+        Host.Wait(0.3f);
         Assert.False(hud.controlsInfo.activeSelf);
     }
 

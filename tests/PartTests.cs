@@ -83,7 +83,7 @@ public class PartTests
         GameObject circle = new GameObject("LoadingCircle");
         circle.AddComponent<LoadingCircle>();
 
-        Frames(1f);
+        Host.Wait(1f);
 
         Assert.Equal(400f, circle.transform.localEulerAngles.z, 2);
     }
@@ -96,13 +96,13 @@ public class PartTests
         GameObject icon = new GameObject("TargetIcon");
         icon.transform.localScale = Vector3.one * 0.5f;
         icon.AddComponent<TargetIcon>();
-        Frames(0.1f);
+        Host.Wait(0.1f);
         Assert.False(icon.activeSelf);
 
         icon.SendMessage("Start");
-        Frames(0.5f);
+        Host.Wait(0.5f);
         Assert.Equal(1f, icon.transform.localPosition.y, 2);
-        Frames(0.5f);
+        Host.Wait(0.5f);
         Assert.Equal(0f, icon.transform.localPosition.y, 2);
 
         GameObject hidden = new GameObject("hidden");
@@ -110,9 +110,9 @@ public class PartTests
         GameObject child = new GameObject("child");
         child.transform.SetParent(hidden.transform);
         child.AddComponent<TargetIcon>().Deactivate(0.5f);
-        Frames(0.4f);
+        Host.Wait(0.4f);
         Assert.True(child.activeSelf);
-        Frames(0.2f);
+        Host.Wait(0.2f);
         Assert.False(child.activeSelf);
     }
 
@@ -138,10 +138,5 @@ public class PartTests
             aes.Encrypt(data.AsSpan(0, 12), plainBytes, data.AsSpan(28), data.AsSpan(12, 16));
         }
         return Convert.ToBase64String(data);
-    }
-
-    static void Frames(float seconds)
-    {
-        for (int frame = 0; frame < Math.Round(seconds / Host.FrameTime); frame++) EngineLoop.Step(Host.FrameTime);
     }
 }
