@@ -166,6 +166,8 @@ public static class SceneBuilder
         Transform[] slots = Enumerable.Range(1, SlotCount).Select(i => Create("leaderboardPosition" + i, leaderboard).transform).ToArray();
         RectTransform[] skulls = slots.Select(slot => (RectTransform)Create("skull" + slot.name.Substring(19), slot).transform).ToArray();
         foreach (RectTransform skull in skulls) Blank(skull.gameObject);
+        // The scripts never show or hide the leader's skull, so the scene holds it hidden.
+        skulls[0].gameObject.SetActive(false);
         return (slots, skulls);
     }
 

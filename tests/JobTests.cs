@@ -108,7 +108,7 @@ public class JobTests : GameTest
         Animator warning = hud.warningTimeImage.GetComponent<Animator>();
         Run("tap playButton", "tap classicModeButton", "touch AI2/MeshColliderDetector Target7", "wait 1");
         Assert.True(hud.isActiveInGameUI);
-        Assert.Equal(new[] { 0, 6, 7 }, Enumerable.Range(0, 8).Where(i => hud.leaderboardSkullRectTransformArray[i].gameObject.activeSelf));
+        Assert.Equal(new[] { 6, 7 }, Enumerable.Range(0, 8).Where(i => hud.leaderboardSkullRectTransformArray[i].gameObject.activeSelf));
         Assert.Equal(Game.allSnakes[2].equippedSkin.properties.leaderboardFrontColor, hud.timerBackgroundImage.color);
         Assert.False(hud.warningTimeImage.gameObject.activeSelf);
 
