@@ -170,6 +170,6 @@ public class Host
         }
         Graphic graphic = transform.GetComponent<Graphic>();
         bool isDrawn = graphic == null || graphic.color.a > 0f && !(graphic is Image image && image.fillAmount == 0f);
-        return transform.gameObject.activeInHierarchy && isDrawn && Math.Abs(position.x) < Screen.width && Math.Abs(position.y) < Screen.height;
+        return transform.gameObject.activeInHierarchy && isDrawn && Math.Abs(position.x) < Screen.width / 2f && Math.Abs(position.y) < Screen.height / 2f;
     }
 }

@@ -83,6 +83,10 @@ public static class SceneBuilder
             "nextLevelButtonsContainerRectTransform: nextLevelButtonsObject", "nextLevelButtonsObject: nextLevelButton giveUpButton", "nextLevelButton: nextLevelText",
             "menuButtonsObject: menuButton retryFreeModeButton", "versusWinsIconObject: versusWinsText", "tipBannerRectTransform: tipText",
             "claimBadgeRectTransform: badgeNameText badgeImage timerObject timerStaticText timerWarningObject", "timerObject: timerText", "particleCameraObject: starParticle rainParticle");
+        // The scene anchors the tip banner to the top edge; the host has no anchors, so it hangs from an object there.
+        RectTransform topEdge = (RectTransform)Create("topEdge", timeOut.transform).transform;
+        topEdge.anchoredPosition = new Vector2(0f, Screen.height / 2f);
+        timeOut.tipBannerRectTransform.SetParent(topEdge);
         Blank(Below(timeOut.transform, "starParticle").gameObject);
         Blank(Below(timeOut.transform, "rainParticle").gameObject);
 

@@ -62,6 +62,17 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void TipBanner_IsListedOnlyOnClassicResultsBeforeTheLastLevel()
+    {
+        PlayRound("classicModeButton");
+        Assert.Contains("text tipText: 2 级 对抗模式!", Screen);
+
+        Run("tap giveUpButton");
+        PlayRound("oneLevelModeButton");
+        Assert.DoesNotContain("tipText", Screen);
+    }
+
+    [Fact]
     public void GetCurrentLevelRoundTime_TakesEachModesTime()
     {
         Game.gameConfig.freeModeRoundTime = 11;
