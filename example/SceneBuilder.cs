@@ -53,11 +53,12 @@ public static class SceneBuilder
 
         Wire(NewPanel<SelectModePanel>(canvas, Panel.Type.SelectModeSelect));
 
-        Panel skins = Wire(NewPanel<Panel>(canvas, Panel.Type.Skins));
+        SkinsPanel skins = Wire(NewPanel<SkinsPanel>(canvas, Panel.Type.Skins));
         Color[] colors = { new Color(0.2f, 0.6f, 1f), new Color(1f, 0.3f, 0.3f), new Color(0.3f, 0.9f, 0.4f), new Color(1f, 0.8f, 0.2f) };
         gameManager.skinsList = colors.Select((color, i) =>
         {
             SkinController skin = Wire(Create("Skin" + (i + 1), skins.transform).AddComponent<SkinController>());
+            skin.gameObject.AddComponent<Button>();
             skin.UUID = "skin-" + (i + 1);
             skin.backgroundImage.sprite.name = skin.name;
             skin.properties = new SkinProperties { leaderboardFrontColor = color, leaderboardBottomColor = color };

@@ -75,13 +75,21 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void ChangeSkin_OpensTheSkinsPanelAfterAnInterstitial()
+    public void ChangeSkin_RefusesALockedSkinAndChoosesAnUnlockedOneForTheNextRound()
     {
-        Run("tap changeSkinButton");
-
+        Run("tap changeSkinButton", "tap Skin2");
         Assert.StartsWith("[Skins]", Screen);
-        Assert.Contains("image backgroundImage: Skin4", Screen);
         Assert.Contains("[native] command 7", log.ToString());
+        Assert.Contains("Skin2 cannot be tapped", log.ToString());
+
+        SaveManager.Instance.state.unlockedSkinUUIDs.Add("skin-2");
+        Run("tap Skin1", "tap changeSkinButton", "tap Skin2");
+
+        Assert.StartsWith("[Main]", Screen);
+        Assert.Contains("image snakeImage: Skin2", Screen);
+        Assert.Equal("skin-2", Helper.Decrypt(PlayerPrefs.GetString("SaveState")).Deserialize<SaveState>().selectedSkinUUID);
+        Run("tap playButton", "tap classicModeButton");
+        Assert.Equal("skin-2", Game.player.equippedSkin.UUID);
     }
 
     [Theory]
