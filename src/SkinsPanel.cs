@@ -10,7 +10,7 @@ public class SkinsPanel : Panel
     {
         foreach (SkinController skin in GameManager.Instance.skinsList)
         {
-            skin.GetComponent<Button>().onClick.AddListener(() => ChooseSkin(skin));
+            skin.GetComponent<Button>().onClick.AddListener(() => SelectSkin(skin));
         }
     }
 
@@ -22,7 +22,7 @@ public class SkinsPanel : Panel
         }
     }
 
-    void ChooseSkin(SkinController skin)
+    void SelectSkin(SkinController skin)
     {
         SaveManager.Instance.state.selectedSkinUUID = skin.UUID;
         SaveManager.Instance.Save();
