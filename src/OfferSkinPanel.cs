@@ -36,8 +36,6 @@ public class OfferSkinPanel : Panel
                 GameManager.Instance.chooseColorObjects.SetActive(false);
                 GameManager.Instance.CheckAndShowSkinUnlocked(true);
 
-                TransportLayer.AdManager.ShowRewardedVideo(TransportLayer.MoPubAdManagerConfig.RewardedAdUnits[0].id, "offerSkin");
-
                 AnalyticUtility.SendEvent("UI_Button_OfferSkinPanel_Watch", new AnalyticPlatform[1]);
                 AnalyticUtility.LogUI_ButtonEvent("OfferSkinPanel", "Watch");
             });

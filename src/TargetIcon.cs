@@ -3,11 +3,6 @@ using UnityEngine;
 
 public class TargetIcon : MonoBehaviour
 {
-    private void OnEnable()
-    {
-        // Every activation is undone immediately.
-        gameObject.SetActive(false);
-    }
     private void Start()
     {
         // Bobs up by twice the x scale and back forever (scale 0.5 → 1 unit).

@@ -56,7 +56,7 @@ using DalraVo.DailyRewardSystem.Runtime;
         private float shineSpeed, safeAreaTopPadding, versusIconFirstAnchoredPosX;
         /// <summary>
         /// Stack of the particle effects that have been opened. CloseCurrentParticle pops one
-        /// entry; when the stack is already empty it turns the particle camera off.
+        /// entry; when the stack is left empty it turns the particle camera off.
         /// </summary>
         private Stack<ParticleType> openedParticles = new Stack<ParticleType>();
 
@@ -213,9 +213,8 @@ using DalraVo.DailyRewardSystem.Runtime;
         }
 
         /// <summary>
-        /// Hides both effects and then pops one entry. The popped effect is shown again, so after
-        /// one Open followed by one Close the effect that was just opened stays visible. Only a
-        /// Close on an empty stack turns the camera off.
+        /// Hides both effects and then pops one entry. The effect opened before it, if any, is shown
+        /// again; a Close that leaves the stack empty turns the camera off.
         /// </summary>
         public void CloseCurrentParticle()
         {
@@ -223,7 +222,11 @@ using DalraVo.DailyRewardSystem.Runtime;
             starParticle.SetActive(false);
             if (openedParticles.Count > 0)
             {
-                if (openedParticles.Pop() == ParticleType.Star)
+                openedParticles.Pop();
+            }
+            if (openedParticles.Count > 0)
+            {
+                if (openedParticles.Peek() == ParticleType.Star)
                 {
                     starParticle.SetActive(true);
                 }
@@ -375,11 +378,10 @@ using DalraVo.DailyRewardSystem.Runtime;
                     {
                         Debug.Log("排名在三名之后完成");
                         completedText.text = "完成!";
-                        OpenParticle(ParticleType.Star);
-                        // The star effect is opened and its entry is popped straight away. The pop
-                        // shows the star again from the stack entry, so the effect stays visible
-                        // while the stack is left with one fewer entry.
+                        // Any effect still left from before is popped, then the star is opened
+                        // and stays visible.
                         CloseCurrentParticle();
+                        OpenParticle(ParticleType.Star);
                         particleImageObject.SetActive(true);
                         AdsManagerInfo.Instance.PlayAdsVideo1(() => { });
                     }
@@ -633,6 +635,7 @@ using DalraVo.DailyRewardSystem.Runtime;
                             {
                                 isShowingRatePopup = true;
                                 menuButton.interactable = false;
+                                UIManager.Instance.ShowPanel(Panel.Type.Rate, false, false);
                                 Debug.Log("aaaaaaaaaaaaaaaaaaaaa");
                                 DOVirtual.DelayedCall(.5f, () =>
                                 {
@@ -660,6 +663,7 @@ using DalraVo.DailyRewardSystem.Runtime;
                                     isShowingRatePopup = true;
                                     giveUpButton.interactable = false;
                                     nextLevelButton.interactable = false;
+                                    UIManager.Instance.ShowPanel(Panel.Type.Rate, false, false);
                                     DOVirtual.DelayedCall(1.5f, () =>
                                     {
                                         giveUpButton.interactable = true;
@@ -731,8 +735,8 @@ using DalraVo.DailyRewardSystem.Runtime;
                     GameManager.Instance.canShowClaimReward = !GameManager.Instance.canShowClaimReward;
                     if (DalraVo.TransportLayer.TransportLayer.AdManager.HasRewardedVideo(DalraVo.TransportLayer.TransportLayer.MoPubAdManagerConfig.RewardedAdUnits[(int)AdsManagerInfo.RewardedV.RewardedV0].id))
                     {
-                        isShowingClaimReward = false;
-                        claimBadgeRectTransform.gameObject.SetActive(false);
+                        isShowingClaimReward = true;
+                        claimBadgeRectTransform.gameObject.SetActive(true);
                         badgeNameText.text = string.Format("{0} Badge", GameManager.Instance.gameConfig.badgeQuestList[SaveManager.Instance.state.nextBadgeQuestIndex].badgeName);
                         badgeImage.sprite = GameManager.Instance.gameConfig.badgeQuestList[SaveManager.Instance.state.nextBadgeQuestIndex].badgeUISprite;
                     }

@@ -20,12 +20,10 @@ public static class NativeAdLayer
     }
 }
 
-/// <summary>The ad network's rewarded videos: one is always ready, and showing it is logged.</summary>
+/// <summary>The ad network's rewarded videos: one is always ready.</summary>
 public class AdNetwork
 {
     public bool HasRewardedVideo(string adUnitId) => true;
-
-    public void ShowRewardedVideo(string adUnitId, string placement) => Debug.Log("[ads] rewarded video " + adUnitId + " at " + placement);
 }
 
 /// <summary>The analytics backend: each event goes to the log.</summary>

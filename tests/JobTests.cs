@@ -178,6 +178,7 @@ public class JobTests : GameTest
         Assert.Contains("text bannerLevelText: 关卡 1", screen);
         Assert.Contains("text completedText: 完成!", screen);
         Assert.Contains("image starParticle", screen);
+        Assert.Contains("text badgeNameText: Bronze Badge", screen);
         Assert.Contains("button nextLevelButton\n", screen);
         Assert.Contains("button giveUpButton\n", screen);
         Assert.Equal(new[] { false, true, true }, new[] { 6, 7, 8 }.Select(i => IsActive("leaderboardPosition" + i + "/LevelCompletedLeaderboardItem/eliminatedObject")));
@@ -205,7 +206,7 @@ public class JobTests : GameTest
         Assert.Equal(8, PoolManager.Instance.transform.Find(GameManager.LevelCompletedLeaderboardItemPoolName).childCount);
 
         PlayRound("oneLevelModeButton");
-        Run("tap menuButton");
+        Run("tap closeButton", "tap menuButton");
         Assert.StartsWith("[Main]", Screen);
     }
 
@@ -253,9 +254,9 @@ public class JobTests : GameTest
         Run("tap watchButton");
         Assert.Contains(Game.lastOfferSkin.UUID, SaveManager.Instance.state.unlockedSkinUUIDs);
         Assert.Equal(Game.lastOfferSkin.UUID, SaveManager.Instance.state.selectedSkinUUID);
-        Assert.Contains("[ads] rewarded video RewardedV0 at offerSkin", log.ToString());
+        Assert.Single(log.ToString().Split('\n'), x => x.Contains("[native] command 6"));
 
-        Run("wait 1", "tap closeButton", "wait 2");
+        Run("wait 1", "tap closeButton", "wait 3");
         Assert.DoesNotContain("[OfferSkin]", Screen);
         Assert.Contains("button nextLevelButton\n", Screen);
     }

@@ -89,31 +89,25 @@ public class PartTests
     }
 
     [Fact]
-    public void TargetIcon_IsUndoneOnEnableBobsAndIsHiddenAfterTheDelay()
+    public void TargetIcon_StaysShownBobsAndIsHiddenAfterTheDelay()
     {
         EngineLoop.Reset();
         DOTween.KillAll();
         GameObject icon = new GameObject("TargetIcon");
         icon.transform.localScale = Vector3.one * 0.5f;
         icon.AddComponent<TargetIcon>();
-        Host.Wait(0.1f);
-        Assert.False(icon.activeSelf);
 
-        icon.SendMessage("Start");
         Host.Wait(0.5f);
+        Assert.True(icon.activeSelf);
         Assert.Equal(1f, icon.transform.localPosition.y, 2);
         Host.Wait(0.5f);
         Assert.Equal(0f, icon.transform.localPosition.y, 2);
 
-        GameObject hidden = new GameObject("hidden");
-        hidden.SetActive(false);
-        GameObject child = new GameObject("child");
-        child.transform.SetParent(hidden.transform);
-        child.AddComponent<TargetIcon>().Deactivate(0.5f);
+        icon.GetComponent<TargetIcon>().Deactivate(0.5f);
         Host.Wait(0.4f);
-        Assert.True(child.activeSelf);
+        Assert.True(icon.activeSelf);
         Host.Wait(0.2f);
-        Assert.False(child.activeSelf);
+        Assert.False(icon.activeSelf);
     }
 
     [Fact]

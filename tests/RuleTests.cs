@@ -20,6 +20,10 @@ public class RuleTests : GameTest
         Assert.DoesNotContain("nextLevelButton", Screen);
         Assert.Contains("[analytics] GD_Player_Dead_CLASSIC_Level1", log.ToString());
         Assert.False(IsActive("Player"));
+
+        Run("tap menuButton");
+        PlayRound("oneLevelModeButton");
+        Assert.DoesNotContain("rainParticle", Screen);
     }
 
     [Fact]
@@ -58,6 +62,7 @@ public class RuleTests : GameTest
         FinishRound();
         Assert.Contains("text bannerLevelText: 第2名", Screen);
         Assert.False(Game.player.isSkippedLevel);
+        Run("tap closeButton");
         Assert.Contains("button menuButton\n", Screen);
     }
 
@@ -70,6 +75,19 @@ public class RuleTests : GameTest
         Run("tap giveUpButton");
         PlayRound("oneLevelModeButton");
         Assert.DoesNotContain("tipText", Screen);
+    }
+
+    [Fact]
+    public void RatePopup_OpensOnClassicResultsFromItsLevelAndOnOneLevelResults()
+    {
+        Game.gameConfig.ratePopupShowLevel = 1;
+        PlayRound("classicModeButton");
+        Assert.Contains("[Rate] popup", Screen);
+
+        Run("tap closeButton", "tap giveUpButton");
+        PlayerPrefs.SetInt("RatePopUpShowed", 0);
+        PlayRound("oneLevelModeButton");
+        Assert.Contains("[Rate] popup", Screen);
     }
 
     [Fact]
@@ -152,7 +170,7 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void TimeOutPanel_ParticleStackShowsThePoppedEffectAndTurnsTheCameraOffWhenEmpty()
+    public void TimeOutPanel_ParticleStackShowsTheEffectUnderThePoppedOneAndTurnsTheCameraOffWhenEmpty()
     {
         TimeOutPanel timeOut = UIManager.Instance.timeOutPanel;
         Transform camera = timeOut.transform.Find("particleCameraObject");
@@ -160,8 +178,6 @@ public class RuleTests : GameTest
 
         timeOut.OpenParticle(TimeOutPanel.ParticleType.Star);
         timeOut.OpenParticle(TimeOutPanel.ParticleType.Rain);
-        Assert.True(rain.activeSelf && !star.activeSelf);
-        timeOut.CloseCurrentParticle();
         Assert.True(rain.activeSelf && !star.activeSelf);
         timeOut.CloseCurrentParticle();
         Assert.True(star.activeSelf && !rain.activeSelf);
