@@ -63,12 +63,9 @@ namespace DalraVo.TransportLayer.Development
         {
             // Each call builds new default-valued objects, so changes a caller makes are not kept.
             var permissionSubscriptionState = new CGOSPermissionSubscriptionState();
-            var CGOSPermissionState = new CGOSPermissionState();
-            var CGOSSubscriptionState = new CGOSSubscriptionState();
-            var CGOSEmailSubscriptionState = new CGOSEmailSubscriptionState();
-            permissionSubscriptionState.permissionStatus = CGOSPermissionState;
-            permissionSubscriptionState.subscriptionStatus = CGOSSubscriptionState;
-            permissionSubscriptionState.emailSubscriptionStatus = CGOSEmailSubscriptionState;
+            permissionSubscriptionState.permissionStatus = new CGOSPermissionState();
+            permissionSubscriptionState.subscriptionStatus = new CGOSSubscriptionState();
+            permissionSubscriptionState.emailSubscriptionStatus = new CGOSEmailSubscriptionState();
             return permissionSubscriptionState;
 
         }
