@@ -29,7 +29,6 @@ public static class Helper
     {
         byte[] data = UTF8Encoding.UTF8.GetBytes(input);
 
-        string result;
         using (MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider())
         {
             byte[] key = md5.ComputeHash(UTF8Encoding.UTF8.GetBytes(hash));
@@ -43,8 +42,7 @@ public static class Helper
             {
                 var encrypt = t.CreateEncryptor();
                 var encryptData = encrypt.TransformFinalBlock(data, 0, data.Length);
-                result = Convert.ToBase64String(encryptData, 0, encryptData.Length);
-                return result;
+                return Convert.ToBase64String(encryptData, 0, encryptData.Length);
             }
         }
     }
@@ -53,7 +51,6 @@ public static class Helper
     {
         byte[] data = Convert.FromBase64String(input);
 
-        string result;
         using (MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider())
         {
             byte[] key = md5.ComputeHash(UTF8Encoding.UTF8.GetBytes(hash));
@@ -67,8 +64,7 @@ public static class Helper
             {
                 var decrypt = t.CreateDecryptor();
                 var decryptData = decrypt.TransformFinalBlock(data, 0, data.Length);
-                result = UTF8Encoding.UTF8.GetString(decryptData);
-                return result;
+                return UTF8Encoding.UTF8.GetString(decryptData);
             }
         }
     }
